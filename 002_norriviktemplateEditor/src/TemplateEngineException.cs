@@ -9,6 +9,8 @@ namespace norrivik.templateEditor {
     public class TemplateEngineException : Exception {
         private TemplateEngineExceptionSource source;
 
+        public TemplateEngineExceptionSource ErrorSource => source;
+
         /// <summary>
         /// Without an explicit source, the error counts as OTHER.
         /// </summary>
