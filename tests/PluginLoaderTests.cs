@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using norrivik.plugin;
 using norrivik.templateEditor.plugin;
 using Xunit;
