@@ -10,9 +10,9 @@ public class ContextCreatorTests
     public void createFromXmlBuildsTheDataGraph()
     {
         var data = ContextCreator.createFromXml(
-            "<value name=\"title\">Hi</value>" +
-            "<object name=\"user\"><value name=\"name\">Ann</value></object>" +
-            "<array name=\"items\"><value>a</value><value>b</value><object><value name=\"n\">1</value></object></array>");
+            "<value name=\"title\">Hi</value><!-- user -->" +
+            "<object name=\"user\">Ann's<value name=\"name\">Ann</value></object><!-- items -->" +
+            "<array name=\"items\"><value>a</value><!-- b --><value>b</value><object><value name=\"n\">1</value></object></array>");
 
         Assert.Equal(new[] { "title", "user", "items" }, data.Keys);
         Assert.Equal(DataType.VALUE, data["title"].Type);

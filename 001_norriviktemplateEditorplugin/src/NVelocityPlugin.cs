@@ -74,8 +74,8 @@ namespace norrivik.templateEditor.plugin
 		private Object resolveData(DataEntity data)
 		{
 			// Recurses through nested objects and arrays; OBJECT becomes a string-keyed
-			// dictionary, ARRAY a list in source order, any other type puts null.
-			switch (data.Type)
+			// dictionary, ARRAY a list in source order, a null entity puts null.
+			switch (data?.Type)
 			{
 				case DataType.VALUE:
 					return data.DataValue;

@@ -20,7 +20,7 @@ namespace VelocityTemplateEditor
         private static DataEntity loadObject(XmlNode node)
         {
             Dictionary<String, DataEntity> retVal = new Dictionary<String, DataEntity>();
-            foreach ( XmlNode pNode in node.ChildNodes ){
+            foreach ( XmlNode pNode in node.SelectNodes("*") ){
                 KeyValuePair<String, DataEntity> entry = loadNode(pNode);
                 // Dictionary.Add throws on a repeated name, and every unnamed child shares the key
                 // "", so only one unnamed child per object is accepted.
@@ -37,7 +37,7 @@ namespace VelocityTemplateEditor
         private static DataEntity loadArray(XmlNode node)
         {
             List<DataEntity> retVal = new List<DataEntity>();
-            foreach (XmlNode pNode in node.ChildNodes)
+            foreach (XmlNode pNode in node.SelectNodes("*"))
             {
                 // Names of array items are read but dropped; an element other than value, object
                 // or array adds a null entry.
@@ -49,8 +49,7 @@ namespace VelocityTemplateEditor
         private static KeyValuePair<String, DataEntity> loadNode(XmlNode node)
         {
             String name = "";
-            // A text or comment node has no attributes, so whitespace or comments between elements
-            // make this throw.
+            // Only child elements reach here: comments and text between them are skipped.
             XmlNode nameNode = node.Attributes["name"];
             if (nameNode != null)
             {
