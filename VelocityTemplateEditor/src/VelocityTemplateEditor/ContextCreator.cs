@@ -13,8 +13,7 @@ namespace VelocityTemplateEditor
             // single root; a leading XML declaration in the input would make this fail.
             doc.LoadXml("<data>"+xml+"</data>");
 
-            Dictionary<String, DataEntity> context = loadObject(doc.FirstChild).DataObject;
-            return context;
+            return loadObject(doc.FirstChild).DataObject;
         }
 
         private static DataEntity loadObject(XmlNode node)
